@@ -163,6 +163,8 @@ public class script_hub_heroSelect : MonoBehaviour
 
         global.player_hero[playerID] = selectedHero.hero;
         global.player_costume[playerID] = selectedHero.costume;
+        global.playerAssignment.playerHero[playerID] = selectedHero.hero;
+        global.playerAssignment.playerCostume[playerID] = selectedHero.costume;
 
         global.hub_heroSelectOpen[playerID] = false;
     }

@@ -16,6 +16,7 @@ public class script_lastMinuteAmmo : MonoBehaviour
     }
     private void Update()
     {
+        checkForUpdate();
     }
 
     private void checkForUpdate()

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public class script_apiHandler : MonoBehaviour {
-    string host = "https://telemetry.example";
+    [SerializeField] string host = "https://telemetry.example";
 
     private void Awake() {
     }

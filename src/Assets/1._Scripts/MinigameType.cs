@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MinigameType : ScriptableObject
+{
+    public Sprite picture;
+    public string sceneName;
+}
