@@ -181,7 +181,7 @@ namespace UnityEngine
             {
                 foreach (GameObject g in Tree(go))
                 {
-                    foreach (Component component in g.components) DestroyNow(component);
+                    foreach (Component component in g.components.ToList()) DestroyNow(component);
                     g.destroyed = true;
                     objects.Remove(g);
                 }

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using Telemetry;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// Starts the game the example's way, with a run folder of its own, and plays typed input.
+public static class Play
+{
+    public static readonly TelemetryServer Telemetry = new TelemetryServer();
+    public static string Folder;
+
+    public static Globals Global => State.Global;
+
+    public static void Fresh(string telemetryUrl = null)
+    {
+        Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        Scenes.Setup(Folder, telemetryUrl ?? Telemetry.Url);
+        NotificationController.noticeQueue.Clear();
+        Time.timeScale = 1;
+        UnityEngine.Random.InitState(1);
+    }
+
+    // A fresh start in the hub.
+    public static void Hub()
+    {
+        Fresh();
+        SceneManager.LoadScene("map_hub");
+    }
+
+    // A fresh start in a map, with the given number of pad players (pads 1, 2, ...).
+    public static void Map(int players = 1, string scene = "map_desert")
+    {
+        Fresh();
+        Scenes.Round.playerCount = players;
+        for (int i = 0; i < 4; i++)
+        {
+            Scenes.Round.playerControllerID[i] = i + 1;
+            Scenes.Round.playerUsingController[i] = true;
+            Scenes.Round.playerHero[i] = Resources.Load<HeroType>("Heroes/0. Astronaut");
+            Scenes.Round.playerCostume[i] = Resources.Load<CostumeType>("Costumes/0. costume_empty");
+        }
+        Scenes.Round.gameLoaded = false;
+        File.WriteAllText(Folder + "/map_name.txt", "Desert Outpost");
+        SceneManager.LoadScene(scene);
+    }
+
+    public static void Input(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Program.Run(line);
+        }
+    }
+
+    public static void Frames(int count) => Input("wait " + count);
+
+    public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    public static GameSave Save() => JsonUtility.FromJson<GameSave>(File.ReadAllText(Folder + "/gameSave.json"));
+}
