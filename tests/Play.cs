@@ -3,6 +3,7 @@ using System.IO;
 using Telemetry;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 // Starts the game the example's way, with a run folder of its own, and plays typed input.
 public static class Play
@@ -29,9 +30,9 @@ public static class Play
     }
 
     // A fresh start in a map, with the given number of pad players (pads 1, 2, ...).
-    public static void Map(int players = 1, string scene = "map_desert")
+    public static void Map(int players = 1, string scene = "map_desert", string telemetryUrl = null)
     {
-        Fresh();
+        Fresh(telemetryUrl);
         Scenes.Round.playerCount = players;
         for (int i = 0; i < 4; i++)
         {
@@ -54,6 +55,37 @@ public static class Play
     }
 
     public static void Frames(int count) => Input("wait " + count);
+
+    // Runs frames until the condition holds (web requests answer in real time).
+    public static void Until(Func<bool> condition, float seconds = 10)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Host.Step();
+            System.Threading.Thread.Sleep(2);
+        }
+    }
+
+    // Everything the game logs from here on.
+    public static StringWriter Log()
+    {
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        return log;
+    }
+
+    // Past the launch cutscene, every player ready: the first wave runs.
+    public static void ToFirstWave()
+    {
+        Frames(400);
+        for (int i = 1; i <= Global.playerCount; i++)
+        {
+            Input("press Back " + i);
+        }
+        Frames(2);
+    }
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 

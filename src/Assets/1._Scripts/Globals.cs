@@ -1042,6 +1042,7 @@ public class Globals : MonoBehaviour
             gameOverText.SetActive(true);
             if (!tryingToLoadCharacterSelect)
             {
+                networkSubmitEndOfRound();
                 fadeToBlack_speed *= 1.5f;
                 FadeToBlack();
             }

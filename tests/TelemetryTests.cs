@@ -1,0 +1,44 @@
+using System.IO;
+using System.Linq;
+using Telemetry;
+using Xunit;
+
+public class TelemetryTests
+{
+    [Fact]
+    public void Job20_Telemetry_SessionOpensAndPurchasesAndRoundEndReachTheService()
+    {
+        int before = Play.Telemetry.Received.Count;
+        Play.Map();
+        Play.Until(() => File.Exists(Play.Folder + "/session_id.txt"));
+        string session = File.ReadAllText(Play.Folder + "/session_id.txt");
+        Assert.Matches("^\\{\"id\":\\d+\\}$", session);
+
+        Play.ToFirstWave();
+        Play.Global.store_buyPlayerWeapon(0, Play.Global.lib_weapons[11]);
+        Play.Global.player_health[0] = 0;
+        Play.Until(() => Play.Telemetry.Received.Count >= before + 3);
+
+        var posts = Play.Telemetry.Received.Skip(before).ToList();
+        Assert.Equal(("/open_game_session", "{\"map\":\"Desert Outpost\"}"), posts[0]);
+        Assert.Contains(("/submit_purchases", "{\"weapons\":[{\"name\":\"11. mg_smg\",\"wave_purchased\":2,\"cheated\":false}]}"), posts);
+        Assert.Contains(("/close_game_session", session), posts);
+    }
+
+    [Fact]
+    public void Telemetry_WithNoServiceTheFailureIsLoggedAndTheGameGoesOn()
+    {
+        TelemetryServer closed = new TelemetryServer();
+        closed.Dispose();
+        TextWriter console = System.Console.Out;
+        StringWriter log = Play.Log();
+        Play.Map(telemetryUrl: closed.Url);
+        Play.Until(() => log.ToString().Contains("Connection refused"));
+        System.Console.SetOut(console);
+
+        Assert.False(File.Exists(Play.Folder + "/session_id.txt"));
+        Play.ToFirstWave();
+        Assert.NotNull(Play.Global.reference_store);
+        Assert.Equal("Wave: 1", Play.Global.hud_waveCounter.text);
+    }
+}
