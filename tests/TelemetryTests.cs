@@ -8,8 +8,8 @@ public class TelemetryTests
     [Fact]
     public void Job20_Telemetry_SessionOpensAndPurchasesAndRoundEndReachTheService()
     {
-        int before = Play.Telemetry.Received.Count;
-        Play.Map();
+        using TelemetryServer telemetry = new TelemetryServer();
+        Play.Map(telemetryUrl: telemetry.Url);
         Play.Until(() => File.Exists(Play.Folder + "/session_id.txt"));
         string session = File.ReadAllText(Play.Folder + "/session_id.txt");
         Assert.Matches("^\\{\"id\":\\d+\\}$", session);
@@ -17,9 +17,9 @@ public class TelemetryTests
         Play.ToFirstWave();
         Play.Global.store_buyPlayerWeapon(0, Play.Global.lib_weapons[11]);
         Play.Global.player_health[0] = 0;
-        Play.Until(() => Play.Telemetry.Received.Count >= before + 3);
+        Play.Until(() => telemetry.Received.Count >= 3);
 
-        var posts = Play.Telemetry.Received.Skip(before).ToList();
+        var posts = telemetry.Received.ToList();
         Assert.Equal(("/open_game_session", "{\"map\":\"Desert Outpost\"}"), posts[0]);
         Assert.Contains(("/submit_purchases", "{\"weapons\":[{\"name\":\"11. mg_smg\",\"wave_purchased\":2,\"cheated\":false}]}"), posts);
         Assert.Contains(("/close_game_session", session), posts);
@@ -40,5 +40,8 @@ public class TelemetryTests
         Play.ToFirstWave();
         Assert.NotNull(Play.Global.reference_store);
         Assert.Equal("Wave: 1", Play.Global.hud_waveCounter.text);
+        Play.Global.player_health[0] = 0;
+        Play.Frames(60);
+        Assert.Equal("map_hub", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }

@@ -1042,9 +1042,9 @@ public class Globals : MonoBehaviour
             gameOverText.SetActive(true);
             if (!tryingToLoadCharacterSelect)
             {
-                networkSubmitEndOfRound();
                 fadeToBlack_speed *= 1.5f;
                 FadeToBlack();
+                networkSubmitEndOfRound();
             }
             tryingToLoadCharacterSelect = true;
         }
