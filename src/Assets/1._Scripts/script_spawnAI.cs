@@ -54,6 +54,7 @@ public class script_spawnAI : MonoBehaviour
     {
         state = "Intermission";
         global.intermission = true;
+        global.resetPlayerReady();
         intermissionTimeLeft = intermissionTime;
     }
 
@@ -113,7 +114,6 @@ public class script_spawnAI : MonoBehaviour
     void EndWave()
     {
         StartIntermission();
-        global.resetPlayerReady();
         musicControl.PlayRoundEndMusic();
 
         if (global.flawlessRound)
