@@ -29,6 +29,7 @@ namespace UnityEngine
 
         public Texture mainTexture { get; set; }
         public void SetTexture(string name, Texture value) => properties[name] = value;
+        public Texture GetTexture(string name) => properties.TryGetValue(name, out object value) ? value as Texture : null;
         public void SetColor(string name, Color value) => properties[name] = value;
     }
 
