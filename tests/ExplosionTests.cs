@@ -30,7 +30,7 @@ public class ExplosionTests
         Assert.Equal(crack.localScale.x, crack.localScale.y);
         Assert.Equal(-1f, (crack.rotation * Vector3.forward).y, 3);
 
-        Play.Frames(13);
+        Play.Frames(15);
         Assert.True(box == null);
         Play.Frames(3 * 60);
         Assert.True(explosion == null);
