@@ -26,15 +26,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is Component component)
-            {
-                GameObject copy = World.Clone(component.gameObject);
-                return (T)(Object)copy.components[component.gameObject.components.IndexOf(component)];
-            }
-            return (T)(Object)World.Clone(original as GameObject);
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)(Object)World.Clone(original as GameObject);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {

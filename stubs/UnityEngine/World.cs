@@ -229,13 +229,8 @@ namespace UnityEngine
                 if (!b.gameObject.activeInHierarchy) continue;
                 foreach (Coroutine coroutine in b.coroutines.ToList()) StepCoroutine(b, coroutine);
             }
-            foreach (Doomed doomed in destroyQueue.ToList())
-            {
-                doomed.time -= Time.deltaTime;
-                if (doomed.time > 0) continue;
-                destroyQueue.Remove(doomed);
-                if (doomed.target) DestroyNow(doomed.target);
-            }
+            foreach (Doomed doomed in destroyQueue) doomed.time -= Time.deltaTime;
+            DestroyDue();
             Input.EndFrame();
             inFrame = false;
             if (sceneToLoad != null) LoadScene(sceneToLoad);
@@ -282,6 +277,11 @@ namespace UnityEngine
                 if (behaviour.gameObject.inScene && behaviour.gameObject.activeInHierarchy) Wake(behaviour);
             }
             // What the scene's Awake calls destroyed goes at the end of the load, before the first Start.
+            DestroyDue();
+        }
+
+        static void DestroyDue()
+        {
             foreach (Doomed doomed in destroyQueue.Where(d => d.time <= 0).ToList())
             {
                 destroyQueue.Remove(doomed);
