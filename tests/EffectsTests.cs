@@ -10,13 +10,19 @@ public class EffectsTests
     public void Job18_Music_RoundStoreRoundEndAndTheStoreMusicFadesOut()
     {
         Play.Map();
-        Play.Frames(400);
+        Play.Frames(401);
         AudioSource[] music = GameObject.Find("Music").GetComponents<AudioSource>();
         script_musicControl control = Play.Find<script_musicControl>("Music");
-        control.PlayStoreMusic();
+        Play.Input("press A 1", "wait 1");
         Assert.True(music[1].isPlaying);
+        Play.Input("press B 1", "wait 60");
+        Assert.Equal(0.5f, music[1].volume, 1);
+        Assert.True(music[1].isPlaying);
+        Play.Frames(65);
+        Assert.False(music[1].isPlaying);
+        Assert.False(control.storeMusicPlaying);
 
-        Play.Input("press Back 1", "wait 2");
+        Play.Input("press A 1", "wait 1", "press Back 1", "wait 2");
         Assert.True(music[0].isPlaying);
         Assert.False(music[1].isPlaying);
         foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy"))
@@ -26,15 +32,6 @@ public class EffectsTests
         Play.Frames(3);
         Assert.False(music[0].isPlaying);
         Assert.True(music[2].isPlaying);
-
-        control.PlayStoreMusic();
-        control.StopStoreMusic();
-        Play.Frames(60);
-        Assert.Equal(0.5f, music[1].volume, 1);
-        Assert.True(music[1].isPlaying);
-        Play.Frames(65);
-        Assert.False(music[1].isPlaying);
-        Assert.False(control.storeMusicPlaying);
     }
 
     [Fact]

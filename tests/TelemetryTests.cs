@@ -14,14 +14,14 @@ public class TelemetryTests
         string session = File.ReadAllText(Play.Folder + "/session_id.txt");
         Assert.Matches("^\\{\"id\":\\d+\\}$", session);
 
+        Play.Input("wait 401", "press A 1", "wait 2", "hold A 1", "wait 130", "release A 1", "press B 1");
         Play.ToFirstWave();
-        Play.Global.store_buyPlayerWeapon(0, Play.Global.lib_weapons[11]);
         Play.Global.player_health[0] = 0;
         Play.Until(() => telemetry.Received.Count >= 3);
 
         var posts = telemetry.Received.ToList();
         Assert.Equal(("/open_game_session", "{\"map\":\"Desert Outpost\"}"), posts[0]);
-        Assert.Contains(("/submit_purchases", "{\"weapons\":[{\"name\":\"11. mg_smg\",\"wave_purchased\":2,\"cheated\":false}]}"), posts);
+        Assert.Contains(("/submit_purchases", "{\"weapons\":[{\"name\":\"01. pistol_pea\",\"wave_purchased\":1,\"cheated\":false}]}"), posts);
         Assert.Contains(("/close_game_session", session), posts);
     }
 

@@ -702,6 +702,7 @@ public class Globals : MonoBehaviour
         }
         store_open[id] = true;
         store_controls.SetActive(true);
+        FindObjectOfType<script_musicControl>().PlayStoreMusic();
     }
     public void hud_store_close(int id)
     {
@@ -722,6 +723,7 @@ public class Globals : MonoBehaviour
         if (playersInStore == 0)
         {
             store_controls.SetActive(false);
+            FindObjectOfType<script_musicControl>().StopStoreMusic();
         }
     }
 
@@ -762,6 +764,21 @@ public class Globals : MonoBehaviour
 
         // Print Json For Testing:
         Debug.Log(network_weaponPurchases_json);
+    }
+
+    public void store_buyPlayerWeaponUpgrade(int playerID, int upgradeID)
+    {
+        int slot = player_weaponInventorySelected[playerID];
+        int[][,] upgrades = { player_weaponUpgrades_damage, player_weaponUpgrades_reloadSpeed, player_weaponUpgrades_timeBetweenShots, player_weaponUpgrades_bulletSpeed, player_weaponUpgrades_ricochet };
+        int pointsBought = upgrades[upgradeID][playerID, slot];
+        float cost = weaponUpgrades_startingCost + weaponUpgrades_costIncrease * pointsBought;
+
+        if (pointsBought < weaponUpgrades_maxPoints && player_cash[playerID] >= cost)
+        {
+            player_cash[playerID] -= cost;
+            upgrades[upgradeID][playerID, slot]++;
+            playerController[playerID].audioSource_purchaseWeapon.Play();
+        }
     }
 
     private void resetPlayerWeaponUpgrades(int playerID, int slot)

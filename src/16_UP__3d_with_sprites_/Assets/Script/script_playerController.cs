@@ -1174,6 +1174,11 @@ public class script_playerController : MonoBehaviour
                         {
                             global.store_inputPercent[playerID] = 1f;
                             store_aLock = true;
+                            WeaponType weaponToBuy = global.store_weaponList[global.store_categorySelected[playerID], global.store_slotSelected[playerID]];
+                            if (global.player_cash[playerID] >= weaponToBuy.price)
+                            {
+                                global.store_buyPlayerWeapon(playerID, weaponToBuy);
+                            }
                         }
                     }
                     else if (control_xHeld == true && store_xLock == false)
@@ -1184,6 +1189,7 @@ public class script_playerController : MonoBehaviour
                         {
                             global.store_inputPercent[playerID] = -1f;
                             store_xLock = true;
+                            global.store_sellPlayerWeapon(playerID, global.player_weaponSelected[playerID]);
                         }
                     }
                     else
@@ -1346,6 +1352,7 @@ public class script_playerController : MonoBehaviour
                         {
                             global.store_inputPercent[playerID] = 1f;
                             store_aLock = true;
+                            global.store_buyPlayerWeaponUpgrade(playerID, global.store_slotSelected[playerID]);
                         }
                     }
                     else
