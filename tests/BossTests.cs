@@ -10,6 +10,7 @@ public class BossTests
     public void Job16_Boss_IntroHidesTheGameBossSpawnsWithMusicAndTheKillUnlocksTheRewards()
     {
         Play.Map();
+        Play.Until(() => System.IO.File.Exists(Play.Folder + "/session_id.txt"));
         Play.ToFirstWave();
         Globals global = Play.Global;
         script_spawnAI spawnAI = Play.Find<script_spawnAI>("Spawn AI");
@@ -42,6 +43,8 @@ public class BossTests
         Assert.Equal(2, NotificationController.noticeQueue.Count);
         Play.Frames(120);
         Assert.Equal("map_hub", SceneManager.GetActiveScene().name);
+        string session = System.IO.File.ReadAllText(Play.Folder + "/session_id.txt");
+        Play.Until(() => Play.Telemetry.Received.Contains(("/close_game_session", session)));
     }
 
     [Fact]

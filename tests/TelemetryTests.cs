@@ -34,14 +34,17 @@ public class TelemetryTests
         StringWriter log = Play.Log();
         Play.Map(telemetryUrl: closed.Url);
         Play.Until(() => log.ToString().Contains("Connection refused"));
-        System.Console.SetOut(console);
 
         Assert.False(File.Exists(Play.Folder + "/session_id.txt"));
         Play.ToFirstWave();
         Assert.NotNull(Play.Global.reference_store);
         Assert.Equal("Wave: 1", Play.Global.hud_waveCounter.text);
+        Play.Input("press E", "wait 1", "press E", "wait 1");
         Play.Global.player_health[0] = 0;
         Play.Frames(60);
+        System.Console.SetOut(console);
         Assert.Equal("map_hub", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Single(log.ToString().Split('\n'), line => line == "Beginning post end of match requests.");
+        Assert.Equal(200, Play.Save().heroExperience[0]);
     }
 }

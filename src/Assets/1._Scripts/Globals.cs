@@ -1061,6 +1061,7 @@ public class Globals : MonoBehaviour
             {
                 fadeToBlack_speed *= 1.5f;
                 FadeToBlack();
+                tryingToLoadCharacterSelect = true;
                 networkSubmitEndOfRound();
             }
             tryingToLoadCharacterSelect = true;

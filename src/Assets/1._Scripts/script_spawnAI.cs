@@ -157,5 +157,8 @@ public class script_spawnAI : MonoBehaviour
 
         global.fadeToBlack_whereTo = "map_hub";
         global.FadeToBlack();
+
+        // Round-end posts on their own call, so a failed post can't cut the kill cutscene short
+        global.Invoke("networkSubmitEndOfRound", 0f);
     }
 }
