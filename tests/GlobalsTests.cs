@@ -121,7 +121,9 @@ public class GlobalsTests
             Scenes.Set(select, "planetObjects", new[] { Scenes.Make("Planet 0"), Scenes.Make("Planet 1") });
         });
         SceneManager.LoadScene("menu_mapSelect");
-        Play.Input("wait 100", "axis Dpad Vertical 1 1", "wait 60", "axis Dpad Vertical 1 0", "wait 1");
+        Play.Input("wait 100", "axis Dpad Vertical 1 1", "wait 1", "axis Dpad Vertical 1 -1", "wait 3", "axis Dpad Vertical 1 0", "wait 1");
+        Assert.Equal("Desert Outpost", Play.Find<TMPro.TextMeshProUGUI>("Map Name").text);
+        Play.Input("axis Dpad Vertical 1 1", "wait 60", "axis Dpad Vertical 1 0", "wait 1");
         Assert.Equal("Ice Station", Play.Find<TMPro.TextMeshProUGUI>("Map Name").text);
         Assert.Equal(10f, cameraObject.transform.position.x, 1);
 

@@ -52,7 +52,7 @@ public class StoreTests
         Assert.Equal(100f, global.player_health[0]);
         Assert.Equal(450f, global.player_cash[0]);
 
-        Play.Input("axis Dpad Vertical 1 1", "wait 1", "axis Dpad Vertical 1 0");
+        Play.Input("axis Dpad Vertical 1 1", "wait 1", "axis Dpad Vertical 1 0", "wait 1");
         Assert.Equal(440f, global.player_cash[0]);
         GameObject cash = GameObject.Find("Cash(Clone)");
         Assert.True(cash.GetComponent<script_cashMoney>().playerTraded);

@@ -111,6 +111,7 @@ public class script_mapSelect_old : MonoBehaviour
         {
             control_dUp[id] = false;
             control_dpad_upT[id] = false;
+            control_dpad_up_pressed[id] = false;
         }
         if (Input.GetAxisRaw("Dpad Vertical " + intString) == -1)
         {
@@ -129,6 +130,7 @@ public class script_mapSelect_old : MonoBehaviour
         {
             control_dDown[id] = false;
             control_dpad_downT[id] = false;
+            control_dpad_down_pressed[id] = false;
         }
 
         if (Input.GetAxisRaw("Dpad Horizontal " + intString) == -1)
@@ -148,6 +150,7 @@ public class script_mapSelect_old : MonoBehaviour
         {
             control_dLeft[id] = false;
             control_dpad_leftT[id] = false;
+            control_dpad_left_pressed[id] = false;
         }
         if (Input.GetAxisRaw("Dpad Horizontal " + intString) == 1)
         {
@@ -166,6 +169,7 @@ public class script_mapSelect_old : MonoBehaviour
         {
             control_dRight[id] = false;
             control_dpad_rightT[id] = false;
+            control_dpad_right_pressed[id] = false;
         }
 
         //process the variable right away, to prevent order of execution issues

@@ -616,6 +616,7 @@ public class script_playerController : MonoBehaviour
             {
                 control_dUp = false;
                 control_dpad_upT = false;
+                control_dpad_up_pressed = false;
             }
 
             if (Input.GetAxisRaw("Dpad Vertical " + controllerID.ToString()) == -1)
@@ -636,6 +637,7 @@ public class script_playerController : MonoBehaviour
             {
                 control_dDown = false;
                 control_dpad_downT = false;
+                control_dpad_down_pressed = false;
             }
 
             if (Input.GetAxisRaw("Dpad Horizontal " + controllerID.ToString()) == -1)
@@ -656,6 +658,7 @@ public class script_playerController : MonoBehaviour
             {
                 control_dLeft = false;
                 control_dpad_leftT = false;
+                control_dpad_left_pressed = false;
             }
 
             if (Input.GetAxisRaw("Dpad Horizontal " + controllerID.ToString()) == 1)
@@ -676,6 +679,7 @@ public class script_playerController : MonoBehaviour
             {
                 control_dRight = false;
                 control_dpad_rightT = false;
+                control_dpad_right_pressed = false;
             }
 
             // MOVEMENT KEYS INTEGRATION
