@@ -37,6 +37,7 @@ public class HubTests
         Play.Input("press A 2", "press A 3", "wait 2");
         Assert.Equal(2, global.playerCount);
         Assert.Equal(1, global.player[1].GetComponent<script_playerController>().playerID);
+        Assert.Same(global.player[1].GetComponent<script_playerController>(), global.playerController[1]);
     }
 
     [Fact]

@@ -20,6 +20,7 @@ public class WaveTests
         Assert.Equal("Wave: 1", global.hud_waveCounter.text);
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Enemy").Length);
 
+        Scenes.Round.playerUsingController[1] = false;
         global.player_health[1] = 0;
         Play.Frames(1);
         Assert.False(global.playerAlive[1]);
@@ -33,6 +34,7 @@ public class WaveTests
         Assert.True(GameObject.Find("Flawless Victory"));
         Assert.True(global.playerAlive[1]);
         Assert.Equal(100f, global.player_health[1]);
+        Assert.False(global.playerController[1].usingController);
 
         global.addMoneyToQueue(3);
         Play.Frames(15);

@@ -197,13 +197,13 @@ public class Globals : MonoBehaviour
     {
         public float[] player_health;
         public float[] player_cash;
-        public WeaponType[] player_weaponSelected;
+        public string[] player_weaponSelected;
         public int[] player_weaponInventorySelected;
-        public WeaponType[] player_weaponInventory;
+        public string[] player_weaponInventory;
         public int[] player_ammoInClip;
         public int[] player_ammo;
         public int currentWave;
-        public CostumeType[] player_costume;
+        public string[] player_costume;
 
         public int[] weaponUpgrades_damage;
         public int[] weaponUpgrades_reloadSpeed;
@@ -467,11 +467,11 @@ public class Globals : MonoBehaviour
 
                 player_health = saveInfo.player_health;
                 player_cash = saveInfo.player_cash;
-                player_weaponSelected = saveInfo.player_weaponSelected;
+                player_weaponSelected = Array.ConvertAll(saveInfo.player_weaponSelected, n => Resources.Load<WeaponType>("Weapons/" + n));
                 player_weaponInventorySelected = saveInfo.player_weaponInventorySelected;
-                player_costume = saveInfo.player_costume;
+                player_costume = Array.ConvertAll(saveInfo.player_costume, n => Resources.Load<CostumeType>("Costumes/" + n));
 
-                WeaponType[] saveInfo_player_weaponInventory = saveInfo.player_weaponInventory;
+                WeaponType[] saveInfo_player_weaponInventory = Array.ConvertAll(saveInfo.player_weaponInventory, n => Resources.Load<WeaponType>("Weapons/" + n));
                 int[] saveInfo_player_ammoInClip = saveInfo.player_ammoInClip;
                 int[] saveInfo_player_ammo = saveInfo.player_ammo;
 
@@ -1014,7 +1014,7 @@ public class Globals : MonoBehaviour
                 GameObject playerInstance = Instantiate(playerObject, playerSpawn.transform.position, playerSpawn.transform.rotation);
                 player[i] = playerInstance;
                 playerController[i] = playerInstance.GetComponent<script_playerController>();
-                playerController[i].usingController = true;
+                playerController[i].usingController = playerAssignment.playerUsingController[i];
                 playerController[i].controllerID = controllerAssigned[i];
                 playerController[i].playerID = i;
 
@@ -1237,12 +1237,12 @@ public class Globals : MonoBehaviour
         SaveInfo save = new SaveInfo();
         save.player_health = player_health;
         save.player_cash = player_cash;
-        save.player_weaponInventory = weapons;
+        save.player_weaponInventory = Array.ConvertAll(weapons, w => w == null ? null : w.name);
         save.player_ammoInClip = weaponAmmoInClip;
         save.player_ammo = weaponAmmoInInventory;
-        save.player_weaponSelected = player_weaponSelected;
+        save.player_weaponSelected = Array.ConvertAll(player_weaponSelected, w => w == null ? null : w.name);
         save.player_weaponInventorySelected = player_weaponInventorySelected;
-        save.player_costume = player_costume;
+        save.player_costume = Array.ConvertAll(player_costume, c => c == null ? null : c.name);
         save.weaponUpgrades_damage = upgrade_damage;
         save.weaponUpgrades_reloadSpeed = upgrade_reloadSpeed;
         save.weaponUpgrades_timeBetweenShots = upgrade_timeBetweenShots;
@@ -1391,6 +1391,7 @@ public class Globals : MonoBehaviour
         playerInstance.GetComponent<script_playerController>().playerID = (playerAssignment.playerCount - 1);
 
         loadedPlayer[loadedPlayer.Length - 1] = playerInstance;
+        loadedPlayerController[loadedPlayerController.Length - 1] = playerInstance.GetComponent<script_playerController>();
         player = loadedPlayer;
         playerController = loadedPlayerController;
         player_hero[id] = playerAssignment.playerHero[id];
