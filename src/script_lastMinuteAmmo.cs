@@ -21,7 +21,7 @@ public class script_lastMinuteAmmo : MonoBehaviour
 
     private void checkForUpdate()
     {
-        Material current = storeObject.GetComponent<MeshRenderer>().material;
+        Material current = storeObject.GetComponent<MeshRenderer>().sharedMaterial;
         if (global.intermission == true)
         {
             if (current != unlit) storeObject.GetComponent<MeshRenderer>().material = unlit;

@@ -48,6 +48,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material;
+        // Nothing is instanced here: the shared material is the material.
+        public Material sharedMaterial => material;
         public bool enabled = true;
     }
 
