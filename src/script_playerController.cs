@@ -1605,52 +1605,52 @@ public class script_playerController : MonoBehaviour
             }
 
             // GET USER INPUT
-            float UpDownAmount = Input.GetAxis("Horizontal " + controllerID.ToString());
-            float LeftRightAmount = Input.GetAxis("Vertical " + controllerID.ToString());
+            float LeftRightAmount = Input.GetAxis("Horizontal " + controllerID.ToString());
+            float UpDownAmount = Input.GetAxis("Vertical " + controllerID.ToString());
 
-            if (UpDownAmount != 0 || LeftRightAmount != 0)
+            if (LeftRightAmount != 0 || UpDownAmount != 0)
             {
                 dancing = false;
             }
 
             #region DISABLE_CONTROLS
 
-            if (disable_left == true && UpDownAmount < 0)
-            {
-                UpDownAmount = 0;
-            }
-
-            if (disable_right == true && UpDownAmount > 0)
-            {
-                UpDownAmount = 0;
-            }
-
-            if (disable_forward == true && LeftRightAmount > 0)
+            if (disable_left == true && LeftRightAmount < 0)
             {
                 LeftRightAmount = 0;
             }
 
-            if (disable_backward == true && LeftRightAmount < 0)
+            if (disable_right == true && LeftRightAmount > 0)
             {
                 LeftRightAmount = 0;
+            }
+
+            if (disable_forward == true && UpDownAmount > 0)
+            {
+                UpDownAmount = 0;
+            }
+
+            if (disable_backward == true && UpDownAmount < 0)
+            {
+                UpDownAmount = 0;
             }
 
             #endregion
 
-            if (UpDownAmount != 0f)
+            if (LeftRightAmount != 0f)
             {
-                transform.Translate(Vector3.right * global.player_speed[playerID] * UpDownAmount * Time.deltaTime);
+                transform.Translate(Vector3.right * global.player_speed[playerID] * LeftRightAmount * Time.deltaTime);
                 walk = true;
             }
 
-            if (LeftRightAmount != 0f)
+            if (UpDownAmount != 0f)
             {
-                transform.Translate(Vector3.forward * global.player_speed[playerID] * LeftRightAmount * Time.deltaTime);
+                transform.Translate(Vector3.forward * global.player_speed[playerID] * UpDownAmount * Time.deltaTime);
                 walk = true;
             }
 
             // KNOCKBACK
-            walkingDirection = new Vector3(UpDownAmount, 0, LeftRightAmount);
+            walkingDirection = new Vector3(LeftRightAmount, 0, UpDownAmount);
 
             float x = global.player_knockbackDirection[playerID].x;
             float z = global.player_knockbackDirection[playerID].z;
