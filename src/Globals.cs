@@ -891,10 +891,10 @@ public class Globals : MonoBehaviour
 
         for (int i = 0; i < 4; i++)
         {
-            hud_gameRunning[i] = GameObject.Find("Player " + Convert.ToInt16(i + 1).ToString());
-            store_object[i] = GameObject.Find("Store HUD " + Convert.ToInt16(i + 1).ToString());
-            store_openControls[i] = GameObject.Find("Store Controls Player " + Convert.ToInt16(i + 1).ToString());
-            weaponUpgradeUI_object[i] = GameObject.Find("Weapon Upgrade HUD " + Convert.ToInt16(i + 1).ToString());
+            hud_gameRunning[i] = GameObject.Find("Player " + (i + 1).ToString());
+            store_object[i] = GameObject.Find("Store HUD " + (i + 1).ToString());
+            store_openControls[i] = GameObject.Find("Store Controls Player " + (i + 1).ToString());
+            weaponUpgradeUI_object[i] = GameObject.Find("Weapon Upgrade HUD " + (i + 1).ToString());
 
             hud_gameRunning[i].SetActive(true);
             store_object[i].SetActive(false);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class script_lastMinuteAmmo : MonoBehaviour
 {
-    private Globals @global;
+    private Globals global;
 
     public GameObject storeObject;
     public GameObject indicator;

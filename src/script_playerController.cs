@@ -1200,8 +1200,7 @@ public class script_playerController : MonoBehaviour
                     {
                         if (global.store_inputPercent[playerID] < -0.01f | global.store_inputPercent[playerID] > 0.01f)
                         {
-                            float tempJustCall = global.store_inputPercent[playerID] * -3f * Time.deltaTime;
-                            global.store_inputPercent[playerID] += tempJustCall;
+                            global.store_inputPercent[playerID] += global.store_inputPercent[playerID] * -3f * Time.deltaTime;
                         }
                         else
                         {
@@ -1363,8 +1362,7 @@ public class script_playerController : MonoBehaviour
                     {
                         if (global.store_inputPercent[playerID] < -0.01f | global.store_inputPercent[playerID] > 0.01f)
                         {
-                            float tempJustCall = global.store_inputPercent[playerID] * -3f * Time.deltaTime;
-                            global.store_inputPercent[playerID] += tempJustCall;
+                            global.store_inputPercent[playerID] += global.store_inputPercent[playerID] * -3f * Time.deltaTime;
                         }
                         else
                         {
@@ -2005,7 +2003,7 @@ public class script_playerController : MonoBehaviour
 
             // STORE TEMPORARY VALUES DECIDED BY ONE SHOT
             float calculatedDamage = weaponUsed.damage;
-            float mod_bulletSpeed = (float)global.player_weaponUpgrades_bulletSpeed[playerID, global.player_weaponInventorySelected[playerID]];
+            float mod_bulletSpeed = global.player_weaponUpgrades_bulletSpeed[playerID, global.player_weaponInventorySelected[playerID]];
             float mod_damage = global.player_weaponUpgrades_damage[playerID, global.player_weaponInventorySelected[playerID]];
             int mod_ricochet = global.player_weaponUpgrades_ricochet[playerID, global.player_weaponInventorySelected[playerID]];
 
@@ -2054,7 +2052,7 @@ public class script_playerController : MonoBehaviour
         }
 
 
-        float modifier = (float)global.player_weaponUpgrades_timeBetweenShots[playerID, global.player_weaponInventorySelected[playerID]];
+        float modifier = global.player_weaponUpgrades_timeBetweenShots[playerID, global.player_weaponInventorySelected[playerID]];
         float timeRed = weaponUsed.timeBetweenShots * (global.weaponUpgradePercent_timeBetweenShots * modifier);
 
         // SET SHOOTING COOLDOWN
