@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class script_explosionDamageEnemy : MonoBehaviour
 {
-    float frameCount = 0.2f;
+    float timeLeft = 0.2f;
     public float damage;
     public int idOfPlayerWhoShotMe;
     void Start()
@@ -10,9 +10,9 @@ public class script_explosionDamageEnemy : MonoBehaviour
     }
     void Update()
     {
-        if (frameCount > 0f)
+        if (timeLeft > 0f)
         {
-            frameCount -= Time.deltaTime;
+            timeLeft -= Time.deltaTime;
         }
         else
         {
