@@ -5,7 +5,7 @@ using Xunit;
 public class BombTests
 {
     [Fact]
-    public void Job14_Bomb_CountdownPickUpTakeOverDropAndExplosionBreaksNearbyDropoffs()
+    public void Bomb_CountdownPickUpTakeOverDropAndExplosionBreaksNearbyDropoffs()
     {
         Play.Map(players: 2);
         Play.ToFirstWave();

@@ -7,7 +7,7 @@ using Xunit;
 public class BossTests
 {
     [Fact]
-    public void Job16_Boss_IntroHidesTheGameBossSpawnsWithMusicAndTheKillUnlocksTheRewards()
+    public void Boss_IntroHidesTheGameBossSpawnsWithMusicAndTheKillUnlocksTheRewards()
     {
         Play.Map();
         Play.Until(() => System.IO.File.Exists(Play.Folder + "/session_id.txt"));

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 public class EffectsTests
 {
     [Fact]
-    public void Job18_Music_RoundStoreRoundEndAndTheStoreMusicFadesOut()
+    public void Music_RoundStoreRoundEndAndTheStoreMusicFadesOut()
     {
         Play.Map();
         Play.Frames(401);
@@ -35,7 +35,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void Job19_Effects_AnimatedTexturesMaterialLockRotationSlowMotionGameBreakerCameraShake()
+    public void Effects_AnimatedTexturesMaterialLockRotationSlowMotionGameBreakerCameraShake()
     {
         Play.Map();
         Play.Frames(400);

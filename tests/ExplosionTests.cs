@@ -4,7 +4,7 @@ using Xunit;
 public class ExplosionTests
 {
     [Fact]
-    public void Job15_Explosions_ShakeSoundDamageBoxCleanupAndGroundCrack()
+    public void Explosions_ShakeSoundDamageBoxCleanupAndGroundCrack()
     {
         Play.Map();
         Play.Frames(450);

@@ -7,7 +7,7 @@ using Xunit;
 public class GlobalsTests
 {
     [Fact]
-    public void Job02_Ranks_SceneStartRanksUpWithNoticeAndRoundEndGivesThePoolOncePerHero()
+    public void Ranks_SceneStartRanksUpWithNoticeAndRoundEndGivesThePoolOncePerHero()
     {
         Play.Hub();
         GameSave save = Play.Save();
@@ -35,7 +35,7 @@ public class GlobalsTests
     }
 
     [Fact]
-    public void Job02_LevelUnlocks_MapsAndHeroWithNotices()
+    public void LevelUnlocks_MapsAndHeroWithNotices()
     {
         Play.Map();
         Play.Global.UnlockMaps();
@@ -47,7 +47,7 @@ public class GlobalsTests
     }
 
     [Fact]
-    public void Job02_DebugKeys_ResetSaveAddExperienceAddCashSpawnObjects()
+    public void DebugKeys_ResetSaveAddExperienceAddCashSpawnObjects()
     {
         Play.Map();
         Play.Global.saveManager.UnlockMap(1);
@@ -71,7 +71,7 @@ public class GlobalsTests
     }
 
     [Fact]
-    public void Job08_MapStart_StatsPlayersAndLaunchCutsceneThenShipAndStore()
+    public void MapStart_StatsPlayersAndLaunchCutsceneThenShipAndStore()
     {
         Play.Map(players: 2);
         Globals global = Play.Global;
@@ -104,7 +104,7 @@ public class GlobalsTests
     }
 
     [Fact]
-    public void Job07_OldMapSelectScene_BrowseTurnsTheGlobeAndALoadsTheMapBGoesBack()
+    public void OldMapSelectScene_BrowseTurnsTheGlobeAndALoadsTheMapBGoesBack()
     {
         Play.Hub();
         Play.Global.saveManager.UnlockMap(1);

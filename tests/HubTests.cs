@@ -14,7 +14,7 @@ public class HubTests
     }
 
     [Fact]
-    public void Job04_HubJoining_PadAJoinsWithFirstHeroEmptyCostumeFistsAndNoCash()
+    public void HubJoining_PadAJoinsWithFirstHeroEmptyCostumeFistsAndNoCash()
     {
         Play.Hub();
         Play.Input("wait 2", "press A 2", "wait 2");
@@ -41,7 +41,7 @@ public class HubTests
     }
 
     [Fact]
-    public void Job05_HeroSelect_BrowsesRefusesLockedSelectsAndTheChoiceGoesIntoTheMap()
+    public void HeroSelect_BrowsesRefusesLockedSelectsAndTheChoiceGoesIntoTheMap()
     {
         Play.Hub();
         UnlockInSave(save => save.costumeList[1] = true);
@@ -86,7 +86,7 @@ public class HubTests
     }
 
     [Fact]
-    public void Job06_MapSelect_HologramOpenBrowsePickLoadsTheMap()
+    public void MapSelect_HologramOpenBrowsePickLoadsTheMap()
     {
         Play.Hub();
         UnlockInSave(save => save.mapsUnlocked[1] = true);

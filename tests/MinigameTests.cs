@@ -7,7 +7,7 @@ using Xunit;
 public class MinigameTests
 {
     [Fact]
-    public void Job17_Minigames_RandomPickWithHeadshotsAndScoresThenWinnerThenCharacterSelect()
+    public void Minigames_RandomPickWithHeadshotsAndScoresThenWinnerThenCharacterSelect()
     {
         Play.Fresh();
         HeroType astronaut = Resources.Load<HeroType>("Heroes/0. Astronaut");

@@ -7,7 +7,7 @@ using Xunit;
 public class NoticeTests
 {
     [Fact]
-    public void Job03_Notices_ShowOneAfterAnotherFadeAndHide()
+    public void Notices_ShowOneAfterAnotherFadeAndHide()
     {
         Play.Fresh();
         NotificationController.AddNotice("First", "one");

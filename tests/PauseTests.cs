@@ -12,7 +12,7 @@ public class PauseTests
         .GetValue(Play.Find<script_pauseBlur>("Global Volume"))).focalLength.value;
 
     [Fact]
-    public void Job13_Pause_SlowsToAStopMenuResumesAndExitSavesThenTheMapResumesIt()
+    public void Pause_SlowsToAStopMenuResumesAndExitSavesThenTheMapResumesIt()
     {
         Play.Map();
         Play.Frames(400);

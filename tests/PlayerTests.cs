@@ -6,7 +6,7 @@ public class PlayerTests
     static AudioSource Sound(int channel) => Play.Global.player[0].GetComponents<AudioSource>()[channel];
 
     [Fact]
-    public void Job09_PlayerOnFoot_MoveAimDashDanceMarkerLaserHitDeath()
+    public void PlayerOnFoot_MoveAimDashDanceMarkerLaserHitDeath()
     {
         Play.Map();
         Play.Frames(400);
@@ -46,7 +46,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job10_Weapons_ShootCooldownBulletAutoReloadDryShotAndSwitchSlots()
+    public void Weapons_ShootCooldownBulletAutoReloadDryShotAndSwitchSlots()
     {
         Play.Map();
         Play.ToFirstWave();

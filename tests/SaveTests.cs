@@ -5,7 +5,7 @@ using Xunit;
 public class SaveTests
 {
     [Fact]
-    public void Job01_SaveGame_FirstStartWritesBlankSaveAndEachChangePersists()
+    public void SaveGame_FirstStartWritesBlankSaveAndEachChangePersists()
     {
         Play.Hub();
         GameSave save = Play.Save();

@@ -4,7 +4,7 @@ using Xunit;
 public class StoreTests
 {
     [Fact]
-    public void Job11_Store_OpenBrowseFillCloseBuyAmmoHealthWeaponsAndCash()
+    public void Store_OpenBrowseFillCloseBuyAmmoHealthWeaponsAndCash()
     {
         Play.Map();
         Play.Frames(401);

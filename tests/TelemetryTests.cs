@@ -6,7 +6,7 @@ using Xunit;
 public class TelemetryTests
 {
     [Fact]
-    public void Job20_Telemetry_SessionOpensAndPurchasesAndRoundEndReachTheService()
+    public void Telemetry_SessionOpensAndPurchasesAndRoundEndReachTheService()
     {
         using TelemetryServer telemetry = new TelemetryServer();
         Play.Map(telemetryUrl: telemetry.Url);

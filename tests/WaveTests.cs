@@ -4,7 +4,7 @@ using Xunit;
 public class WaveTests
 {
     [Fact]
-    public void Job12_Waves_IntermissionReadyWaveEndFlawlessDeadReturnCashQueueTimer()
+    public void Waves_IntermissionReadyWaveEndFlawlessDeadReturnCashQueueTimer()
     {
         Play.Map(players: 2);
         Play.Frames(400);
