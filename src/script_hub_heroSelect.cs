@@ -238,11 +238,11 @@ public class script_hub_heroSelect : MonoBehaviour
 
         // RANK PROGRESS BAR
         float barValue, requirement, maxRequirement, xpProgress;
-        int costumes = Mathf.Clamp(selectedHero.rank - 1, 0, 4);
-        requirement = State.LevelUpRequirements[costumes];
+        int rankIndex = Mathf.Clamp(selectedHero.rank - 1, 0, 4);
+        requirement = State.LevelUpRequirements[rankIndex];
 
-        int maxRanks = Mathf.Clamp(selectedHero.rank, 0, 4);
-        maxRequirement = State.LevelUpRequirements[maxRanks] - State.LevelUpRequirements[costumes];
+        int nextRankIndex = Mathf.Clamp(selectedHero.rank, 0, 4);
+        maxRequirement = State.LevelUpRequirements[nextRankIndex] - State.LevelUpRequirements[rankIndex];
 
         xpProgress = selectedHero.experience - requirement;
 
