@@ -22,7 +22,11 @@ public class EffectsTests
         Assert.False(music[1].isPlaying);
         Assert.False(control.storeMusicPlaying);
 
-        Play.Input("press A 1", "wait 1", "press Back 1", "wait 2");
+        Play.Input("press A 1", "wait 1", "press B 1", "wait 30", "press A 1", "wait 130");
+        Assert.Equal(1f, music[1].volume);
+        Assert.True(music[1].isPlaying);
+
+        Play.Input("press Back 1", "wait 2");
         Assert.True(music[0].isPlaying);
         Assert.False(music[1].isPlaying);
         foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy"))

@@ -63,6 +63,7 @@ public class script_musicControl : MonoBehaviour
 
         storeMusicPlaying = true;
         storeMusic_stopTrigger = false;
+        storeMusic_beginFade = false;
         storeMusic.volume = 1;
         storeMusic.Play();
     }
