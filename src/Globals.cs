@@ -1411,6 +1411,8 @@ public class Globals : MonoBehaviour
     #region Fade To Black
     public void FadeToBlack()
     {
+        CancelInvoke("FadeToBlack");
+        CancelInvoke("FadeFromBlack");
         fadeToBlack_value += Time.deltaTime * fadeToBlack_speed;
         if (fadeToBlack_value < 1)
         {

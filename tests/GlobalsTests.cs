@@ -132,7 +132,7 @@ public class GlobalsTests
         Assert.Contains("\"planetID\":1", File.ReadAllText(Play.Folder + "/launchSequence_planetInfo"));
 
         SceneManager.LoadScene("menu_mapSelect");
-        Play.Input("wait 100", "press B 2", "wait 100");
+        Play.Input("wait 10", "press B 2", "wait 100");
         Assert.Equal("map_hub", SceneManager.GetActiveScene().name);
     }
 }

@@ -90,7 +90,7 @@ public class HubTests
     {
         Play.Hub();
         UnlockInSave(save => save.mapsUnlocked[1] = true);
-        Play.Input("wait 100", "press A 1", "wait 2");
+        Play.Input("wait 3", "press A 1", "wait 2");
         Assert.False(GameObject.Find("Hologram"));
 
         Play.Input("axis Vertical 1 1", "wait 20", "axis Vertical 1 0", "wait 1");

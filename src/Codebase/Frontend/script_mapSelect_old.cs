@@ -219,6 +219,8 @@ public class script_mapSelect_old : MonoBehaviour
     string fadeToBlack_whereTo = "";
     void FadeToBlack()
     {
+        CancelInvoke("FadeToBlack");
+        CancelInvoke("FadeFromBlack");
         fadeToBlack_value = fadeToBlack_value + (Time.deltaTime * fadeToBlack_speed);
         if (fadeToBlack_value < 1)
         {
